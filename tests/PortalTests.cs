@@ -1,8 +1,11 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace DnnMvcBridge.Tests
@@ -46,6 +49,18 @@ namespace DnnMvcBridge.Tests
             return new WebClient().DownloadString("http://127.0.0.1:" + Port + "/" + path);
         }
 
+        // A plain HTTP/1.0 request on its own socket, so that many can run at once.
+        public string GetOnNewConnection(string path)
+        {
+            using (var client = new TcpClient("127.0.0.1", int.Parse(Port)))
+            {
+                var writer = new StreamWriter(client.GetStream());
+                writer.Write("GET /" + path + " HTTP/1.0\r\n\r\n");
+                writer.Flush();
+                return new StreamReader(client.GetStream()).ReadToEnd();
+            }
+        }
+
         public void Dispose()
         {
             Process.Start("kill", "-TERM " + _process.Id).WaitForExit();
@@ -70,6 +85,17 @@ namespace DnnMvcBridge.Tests
             int home = page.IndexOf("<div>Home: Hello DNN!</div>", StringComparison.Ordinal);
             Assert.True(home >= 0, page);
             Assert.True(page.IndexOf("<div>Foo: a view with no model</div>", StringComparison.Ordinal) > home, page);
+
+            for (int round = 0; round < 3; round++)
+            {
+                var pages = Enumerable.Range(0, 200).Select(n => Task.Factory.StartNew(
+                    () => _portal.GetOnNewConnection("Default.aspx?tabid=1"), TaskCreationOptions.LongRunning)).ToArray();
+                Assert.All(pages, request =>
+                {
+                    Assert.Contains("<div>Home: Hello DNN!</div>", request.Result);
+                    Assert.Contains("<div>Foo: a view with no model</div>", request.Result);
+                });
+            }
         }
 
         [Fact]

@@ -37,6 +37,10 @@ namespace DnnMvcBridge
 
         private ModuleInstanceContext _moduleContext;
 
+        // The view engines and routes that a render sets up are application-wide, so renders
+        // running on other request threads wait for the one in progress.
+        private static readonly object RenderLock = new object();
+
 
         #region Properties
 
@@ -93,7 +97,9 @@ namespace DnnMvcBridge
         {
             // The whole module output is the captured MVC result, written as one block in place of
             // normal child control rendering.
-            IHtmlString output = RenderMvcAction();
+            IHtmlString output;
+            lock (RenderLock)
+                output = RenderMvcAction();
             writer.WriteLine(output);
         }
 
