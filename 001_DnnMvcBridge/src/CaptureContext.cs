@@ -27,8 +27,7 @@ namespace DnnMvcBridge
 
         public string GetOutput()
         {
-            var output = CaptureOutput.GetStringBuilder().ToString();
-            return output;
+            return CaptureOutput.GetStringBuilder().ToString();
         }
 
         public void Dispose()

@@ -36,8 +36,7 @@ namespace DnnMvcBridge.Web
         /// <returns></returns>
         public string GetOutput()
         {
-            string Output = CaptureOutput.GetStringBuilder().ToString();
-            return Output;
+            return CaptureOutput.GetStringBuilder().ToString();
         }
 
         /// <summary>

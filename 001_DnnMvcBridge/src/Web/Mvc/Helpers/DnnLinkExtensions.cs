@@ -80,8 +80,6 @@ namespace DnnMvcBridge.Web.Mvc.Helpers
         /// </summary>
         public static string DnnLink(this HtmlHelper helper, int tabId, string controlKey, string[] urlParams, int moduleId)
         {
-            string url = "";
-
             if (moduleId > 0)
             {
                 if (urlParams != null)
@@ -93,9 +91,7 @@ namespace DnnMvcBridge.Web.Mvc.Helpers
                     urlParams = new string[] { "mid=" + moduleId };
             }
 
-            url = DnnLink(helper,tabId, controlKey, urlParams);
-
-            return url;
+            return DnnLink(helper,tabId, controlKey, urlParams);
         }
 
         /// <summary>
@@ -123,13 +119,7 @@ namespace DnnMvcBridge.Web.Mvc.Helpers
         private static ModuleInstanceContext GetModuleContext(HtmlHelper helper)
         {
             // Null when the key is missing or holds another type.
-            ModuleInstanceContext context =
-                helper.ViewData["ModuleContext"] as ModuleInstanceContext;
-
-            if (context != null)
-                return context;
-
-            return null;
+            return helper.ViewData["ModuleContext"] as ModuleInstanceContext;
         }
     }
 }
